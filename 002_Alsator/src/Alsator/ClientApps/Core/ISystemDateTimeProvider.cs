@@ -1,0 +1,10 @@
+using System;
+
+namespace Alsator.ClientApps.Core
+{
+    public interface ISystemDateTimeProvider
+    {
+        DateTime Now { get; }
+        DateTime UtcNow { get; }
+    }
+}

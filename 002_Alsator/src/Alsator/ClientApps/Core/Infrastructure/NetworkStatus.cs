@@ -1,0 +1,9 @@
+namespace Alsator.ClientApps.Core.Infrastructure
+{
+    public enum NetworkStatus
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaWiFiNetwork
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Alsator.ClientApps.Core.Interfaces
+{
+    public interface IAppDateTimeProvider
+    {
+        void Reset();
+        DateTime Now { get; }
+        bool IsValid { get; }
+    }
+}

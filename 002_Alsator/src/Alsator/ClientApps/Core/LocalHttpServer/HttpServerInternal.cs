@@ -1,0 +1,6 @@
+using System.Net;
+
+namespace Alsator.ClientApps.Core.LocalHttpServer
+{
+    internal delegate void ReceiveWebRequest(HttpListenerContext context);
+}

@@ -1,0 +1,10 @@
+namespace Alsator.ClientApps.Core.Model.Enums
+{
+    public enum AlertCategory
+    {
+        None,
+        Application,
+        Connection,
+        Security
+    }
+}

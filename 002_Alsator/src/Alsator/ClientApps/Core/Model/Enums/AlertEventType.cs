@@ -1,0 +1,8 @@
+namespace Alsator.ClientApps.Core.Model.Enums
+{
+    public enum AlertEventType
+    {
+        Added,
+        Removed
+    }
+}

@@ -1,0 +1,9 @@
+namespace Alsator.ClientApps.Core.Model.Enums
+{
+    public enum AlertTimeout
+    {
+        Quick,
+        Slow,
+        Infinite
+    }
+}

@@ -1,0 +1,11 @@
+using Alsator.ClientApps.Core.Model;
+
+namespace Alsator.ClientApps.Core.Model.Enums
+{
+    public enum MovieChangeOperation
+    {
+        Added,
+        Removed,
+        Updated
+    }
+}

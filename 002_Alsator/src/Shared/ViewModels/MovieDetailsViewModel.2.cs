@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+
+namespace Shared.ViewModels
+{
+    public class MovieDetailsViewModel
+    {
+        public string Key { get; set; }        
+        public string Title { get; set; }
+        public string Description { get; set; }
+        public string PosterUrl { get; set; }
+        public long FileSize { get; set; }
+        public string Language { get; set; }
+        public string AudioCodec { get; set; }
+        public string VideoCodec { get; set; }
+        public string VideoCodecProfile { get; set; }
+        public IList<string> Subtitles { get; set; }
+        /// <summary>
+        /// Nullable fields are absent when the offering gives no such limit.
+        /// </summary>
+        public DateTime? PsExpiryDate { get; set; }
+        public int? PlaybackInHoursRemaining { get; set; }
+        public int? ExpiryInDaysRemaining { get; set; }        
+        public OfferingType OfferingType { get; set; }
+    }
+}
