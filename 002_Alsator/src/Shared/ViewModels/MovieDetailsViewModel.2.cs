@@ -3,14 +3,11 @@ using System.Collections.Generic;
 
 namespace Shared.ViewModels
 {
-    public class MovieDetailsViewModel
+    public partial class MovieDetailsViewModel
     {
-        public string Key { get; set; }        
-        public string Title { get; set; }
         public string Description { get; set; }
         public string PosterUrl { get; set; }
         public long FileSize { get; set; }
-        public string Language { get; set; }
         public string AudioCodec { get; set; }
         public string VideoCodec { get; set; }
         public string VideoCodecProfile { get; set; }

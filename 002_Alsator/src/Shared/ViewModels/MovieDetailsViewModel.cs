@@ -5,7 +5,7 @@ namespace Shared.ViewModels
     /// <summary>
     /// Adds the fields shown only on the detail screen to the basic movie info.
     /// </summary>
-    public class MovieDetailsViewModel : MovieBasicInfoViewModel
+    public partial class MovieDetailsViewModel : MovieBasicInfoViewModel
     {
         public string Cast { get; set; }
         public string Director { get; set; }

@@ -7,7 +7,7 @@ namespace Alsator.ClientApps.Core
 {
     public static class RestResponseHelper
     {
-        public static void CheckAndThrowIfUpgradeRequired(IRestResponse response)
+        public static void CheckAndThrowIfUpgradeRequired(this IRestResponse response)
         {
             if (response.StatusCode == HttpStatusCode.Forbidden &&
                 response.StatusDescription == "App version not supported")

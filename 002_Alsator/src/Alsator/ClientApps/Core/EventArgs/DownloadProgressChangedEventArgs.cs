@@ -6,6 +6,15 @@ namespace Alsator.ClientApps.Core.EventArgs
 {
     public class DownloadProgressChangedEventArgs : DownloadProgressEventArgs
     {
+        public DownloadProgressChangedEventArgs(DownloadStatus status, long bytesReceived, long totalBytesToReceive)
+            : this(status, bytesReceived, totalBytesToReceive, null)
+        {
+        }
+
+        public DownloadProgressChangedEventArgs(DownloadStatus status, long bytesReceived, long totalBytesToReceive, byte[] receivedData)
+            : this(status, bytesReceived, totalBytesToReceive, receivedData, TimeSpan.Zero)
+        {
+        }
 
         public DownloadProgressChangedEventArgs(DownloadStatus status,
                                                 long bytesReceived,

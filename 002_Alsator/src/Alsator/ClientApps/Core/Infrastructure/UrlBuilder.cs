@@ -1,4 +1,4 @@
-using RestSharp.Contrib;
+using System.Web;
 
 namespace Alsator.ClientApps.Core.Infrastructure
 {

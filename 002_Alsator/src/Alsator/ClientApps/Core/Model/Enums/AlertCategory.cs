@@ -5,6 +5,7 @@ namespace Alsator.ClientApps.Core.Model.Enums
         None,
         Application,
         Connection,
-        Security
+        Security,
+        Info
     }
 }

@@ -4,6 +4,7 @@ namespace Alsator.ClientApps.Core.Model.Enums
     {
         Error,
         Warning,
-        Info
+        Info,
+        High
     }
 }

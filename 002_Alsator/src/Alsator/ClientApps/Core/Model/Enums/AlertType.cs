@@ -10,6 +10,8 @@ namespace Alsator.ClientApps.Core.Model.Enums
         Decryption,
         TimeBomb,
         Security,
-        Playback
+        Playback,
+        Inline,
+        Burnt
     }
 }

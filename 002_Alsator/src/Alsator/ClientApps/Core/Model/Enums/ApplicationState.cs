@@ -2,6 +2,7 @@ namespace Alsator.ClientApps.Core.Model.Enums
 {
     public enum ApplicationState
     {
+        Starting,
         Terminated,
         Inactive,
         Active,

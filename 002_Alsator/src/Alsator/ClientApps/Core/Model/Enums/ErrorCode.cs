@@ -28,6 +28,8 @@ namespace Alsator.ClientApps.Core.Model.Enums
         PlaybackFailed,
         CodecInstallationWarning,
         SystemRebootRequired,
-        RuntimeInstallationWarning
+        RuntimeInstallationWarning,
+        EnterCode,
+        InvalidCode
     }
 }

@@ -1,0 +1,6 @@
+namespace Alsator.ClientApps.Core.Interfaces
+{
+    public interface IController
+    {
+    }
+}
