@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
-using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
@@ -196,7 +195,7 @@ namespace Alsator.ClientApps.Android
                                 if (!IsEnoughFreeSpaceAvailable(_movie))
                                 {
                                     HideLoadingIndicator();
-                                    _alertReporter.ReportAlert(AlertCategory.Info, AlertType.Inline, ErrorCode.NoFreeSpace, AlertLevel.High);
+                                    _alertReporter.ReportAlert(AlertCategory.Info, AlertType.Inline, ErrorCode.NotEnoughFreeSpace, AlertLevel.High);
                                     return;
                                 }
 
@@ -269,7 +268,7 @@ namespace Alsator.ClientApps.Android
                         _downloadPercent.Visibility = ViewStates.Gone;
                         break;
 
-                    case DownloadStatus.Errored: // download error
+                    case DownloadStatus.Failed: // download error
                         _downloadsViewState = DownloadsViewState.Validation;
                         _downloadController.DownloadProgressChanged -= HandleDownloadProgressChanged;
                         _progressBar.Progress = 0;

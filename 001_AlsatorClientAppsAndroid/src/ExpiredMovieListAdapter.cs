@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Android.Content;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Android.Net;

@@ -20,7 +20,8 @@ namespace Alsator.ClientApps.Android
 	/// Entry activity: wires up the container, reads a launch link, then forwards to registration
 	/// or to the main tabs.
 	/// </summary>
-	[Activity]
+	[Activity(MainLauncher = true)]
+	[IntentFilter(new[] { Intent.ActionView }, Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable }, DataScheme = "alsator")]
 	public class InitializeActivity : Activity
 	{
 		private IAppController _appController;

@@ -41,6 +41,7 @@ namespace Alsator.ClientApps.Android
 
 			_view = inflater.Inflate (Resource.Layout.YourNewMoviesList, container, false);
 			_list = _view.FindViewById<ListView> (Resource.Id.list);
+			_list.ItemClick += OnListItemClick;
 
 			_libraryController = ContainerManager.Container.Resolve<ILibraryController>();;			
 			_movieList = new List<MovieInfoViewModel> ();

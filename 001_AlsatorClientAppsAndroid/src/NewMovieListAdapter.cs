@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Android.App;
 using Android.Content;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Android.Net;

@@ -419,6 +419,60 @@ namespace Alsator.ClientApps.Android
 			
 			public const int imageView1 = 2131165204;
 			
+			public const int cancel_button = 2131165217;
+			
+			public const int code_text = 2131165218;
+			
+			public const int delete_button = 2131165219;
+			
+			public const int download_percent = 2131165220;
+			
+			public const int download_status = 2131165221;
+			
+			public const int download_view = 2131165222;
+			
+			public const int downloading_view = 2131165223;
+			
+			public const int expiredMovies = 2131165224;
+			
+			public const int expired_movie_button = 2131165225;
+			
+			public const int imageView = 2131165226;
+			
+			public const int imageval = 2131165227;
+			
+			public const int libraryContainer = 2131165228;
+			
+			public const int libraryContainerExpired = 2131165229;
+			
+			public const int list = 2131165230;
+			
+			public const int mobile_text = 2131165231;
+			
+			public const int movie_expiry = 2131165232;
+			
+			public const int movie_time = 2131165233;
+			
+			public const int movie_titile = 2131165234;
+			
+			public const int movie_title = 2131165235;
+			
+			public const int my_progress = 2131165236;
+			
+			public const int new_movie_button = 2131165237;
+			
+			public const int noMovies = 2131165238;
+			
+			public const int no_new_movies = 2131165239;
+			
+			public const int play_button = 2131165240;
+			
+			public const int validate_button = 2131165241;
+			
+			public const int video = 2131165242;
+			
+			public const int web_view = 2131165243;
+			
 			static Id()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -453,6 +507,24 @@ namespace Alsator.ClientApps.Android
 			public const int NewLibraryList = 2130903049;
 			
 			public const int RegisterDevice = 2130903050;
+			
+			public const int DownloadMovieView = 2130903051;
+			
+			public const int ExpiredMovieListItem = 2130903052;
+			
+			public const int HelpView = 2130903053;
+			
+			public const int InitializingView = 2130903054;
+			
+			public const int LibraryExpiredMovieView = 2130903055;
+			
+			public const int LibraryView = 2130903056;
+			
+			public const int MoviePlayerPage = 2130903057;
+			
+			public const int NewMovieListItem = 2130903058;
+			
+			public const int YourNewMoviesList = 2130903059;
 			
 			static Layout()
 			{

@@ -102,14 +102,14 @@ namespace Alsator.ClientApps.Android.Infrastructure
                 // ContentLength is -1 when the server sends no length, and that value is reported
                 // unchanged as the total.
                 _totalBytesToReceive = _response.ContentLength;
-                FireDownloadProgressChanged(DownloadStatus.Info);
+                FireDownloadProgressChanged(DownloadStatus.Started);
                 var buffer = new byte[Constants.ChunkSize];
                 _responseStream.BeginRead(buffer, 0, Constants.ChunkSize, ReadCallback, buffer);
             }
             catch (Exception exception)
             {
-                _logger.Info(string.Format("Download failed, Movie={0}, Exception={1}",_request.RequestUri.AbsoluteUri,exception.ToString()),LogCategory.Download);
-                FireDownloadProgressChanged(DownloadStatus.Error);
+                _logger.Info(string.Format("Download failed, Movie={0}, Exception={1}",_request.RequestUri.AbsoluteUri,exception.ToString()),LogCategory.Downloading);
+                FireDownloadProgressChanged(DownloadStatus.Failed);
             }
         }
 
@@ -138,7 +138,7 @@ namespace Alsator.ClientApps.Android.Infrastructure
                         // The returned value is the carry-over count (bufferLength - ChunkSize),
                         // or 0 when no subscriber is attached or the state is invalid, which drops
                         // the buffered bytes.
-                        _currentBufferLength = FireDownloadProgressChanged(DownloadStatus.Progress, _bufferRead, _currentBufferLength);
+                        _currentBufferLength = FireDownloadProgressChanged(DownloadStatus.InProgress, _bufferRead, _currentBufferLength);
                         if (_currentBufferLength > 0)
                         {
                             var carryOverBuffer = new byte[_currentBufferLength];
@@ -160,14 +160,14 @@ namespace Alsator.ClientApps.Android.Infrastructure
                     // may be zero bytes.
                     _responseStream.Close();
                     _response.Close();
-                    _logger.Info(string.Format("Download successful, Movie={0}",_request.RequestUri.AbsoluteUri),LogCategory.Download);
-                    FireDownloadProgressChanged(DownloadStatus.Done, _bufferRead, _currentBufferLength);
+                    _logger.Info(string.Format("Download successful, Movie={0}",_request.RequestUri.AbsoluteUri),LogCategory.Downloading);
+                    FireDownloadProgressChanged(DownloadStatus.Completed, _bufferRead, _currentBufferLength);
                 }
             }
             catch (Exception exception)
             {
-                _logger.Info(string.Format("Download failed, Movie={0}, Exception={1}",_request.RequestUri.AbsoluteUri,exception.ToString()),LogCategory.Download);
-                FireDownloadProgressChanged(DownloadStatus.Error);
+                _logger.Info(string.Format("Download failed, Movie={0}, Exception={1}",_request.RequestUri.AbsoluteUri,exception.ToString()),LogCategory.Downloading);
+                FireDownloadProgressChanged(DownloadStatus.Failed);
             }
         }
 
@@ -184,7 +184,7 @@ namespace Alsator.ClientApps.Android.Infrastructure
         public void CancelDownload()
         {
             _request.Abort();
-            FireDownloadProgressChanged(DownloadStatus.Error);
+            FireDownloadProgressChanged(DownloadStatus.Failed);
         }
         #endregion
 
@@ -196,7 +196,7 @@ namespace Alsator.ClientApps.Android.Infrastructure
         /// </summary>
         private int FireDownloadProgressChanged(DownloadStatus status, byte[] buffer = null, int bufferLength = 0)
         {
-            if (status == DownloadStatus.Error || !_isInValidState)
+            if (status == DownloadStatus.Failed || !_isInValidState)
             {
                 _isInValidState = false;
                 return 0;
@@ -207,11 +207,11 @@ namespace Alsator.ClientApps.Android.Infrastructure
                 int additionalBytes = 0;
                 switch (status)
                 {
-                    case DownloadStatus.Info:
-                        temporaryEvent(this, new DownloadProgressChangedEventArgs(DownloadStatus.Info,_bytesRead,_totalBytesToReceive));
+                    case DownloadStatus.Started:
+                        temporaryEvent(this, new DownloadProgressChangedEventArgs(DownloadStatus.Started,_bytesRead,_totalBytesToReceive));
                         break;
-                    case DownloadStatus.Progress:
-                    case DownloadStatus.Done:
+                    case DownloadStatus.InProgress:
+                    case DownloadStatus.Completed:
                         // At most ChunkSize bytes go out per event; with Done the buffer is always
                         // below ChunkSize, so it is sent whole.
                         additionalBytes = (bufferLength > Constants.ChunkSize ? bufferLength - Constants.ChunkSize : 0);
