@@ -25,7 +25,7 @@ namespace Android
         private Phone(Assembly app)
         {
             AppAssembly = app;
-            AppFolder = Path.GetDirectoryName(app.Location);
+            AppFolder = Path.GetDirectoryName(new Uri(app.CodeBase).LocalPath);
             _uiThread = new Thread(() =>
             {
                 foreach (var action in _queue.GetConsumingEnumerable())
@@ -95,6 +95,10 @@ namespace Android
         /// </summary>
         public T Invoke<T>(Func<T> call)
         {
+            if (Thread.CurrentThread == _uiThread)
+            {
+                return call();
+            }
             T result = default(T);
             Exception error = null;
             using (var done = new ManualResetEventSlim())
