@@ -30,6 +30,11 @@ namespace Alsator.Tests
 
         public Server()
         {
+            // App data left by an earlier run's devices.
+            if (Directory.Exists(Device.Root))
+            {
+                Directory.Delete(Device.Root, true);
+            }
             DataFolder = Path.Combine(Path.GetTempPath(), "alsator-server-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataFolder);
             Movie = new byte[MovieLength];
@@ -109,12 +114,14 @@ namespace Alsator.Tests
 
     public static class Device
     {
+        public const string Root = "/data/tests";
+
         /// <summary>
         /// A new, empty app data folder on /data, as a freshly installed app has.
         /// </summary>
         public static string Reset()
         {
-            var appData = Path.Combine("/data/tests", Guid.NewGuid().ToString("N"));
+            var appData = Path.Combine(Root, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(appData);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
             InitializeActivity.MobileNumber = string.Empty;
