@@ -208,7 +208,7 @@ namespace Alsator.ClientApps.Android
                                 _view.FindViewById<TextView>(Resource.Id.movie_titile).Text = _movie.Title;
 
                                 // Subscribed before StartDownload so the first progress events are
-                                // not missed; it is unsubscribed again on Completed or Errored.
+                                // not missed; it is unsubscribed again on Completed or Failed.
                                 _downloadController.DownloadProgressChanged += HandleDownloadProgressChanged;
                                 _downloadController.StartDownload(mobileNo, code, _movie, result.Result.InProgressImagePath);
                                 // to hide the soft keyboard. Soft-keyboard was never getting removed

@@ -1,12 +1,15 @@
 // One test per app job (J1-J13), each launching the app on the phone stand-in against the server
 // replacement, then the error paths the jobs rest on.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using Alsator.ClientApps.Android;
 using Alsator.ClientApps.Core;
+using Alsator.ClientApps.Core.EventArgs;
 using Alsator.ClientApps.Core.Exceptions;
+using Alsator.ClientApps.Core.Infrastructure;
 using Alsator.ClientApps.Core.Interfaces;
 using Alsator.ClientApps.Core.Model.Enums;
 using Android;
@@ -108,17 +111,25 @@ namespace Alsator.Tests
         public void J5_Download_ShowsProgressThenThePlayButtonAndStoresTheMovieForThisDevice()
         {
             var phone = Device.Registered();
+            var progress = new List<DownloadProgressEventArgs>();
+            ContainerManager.Container.Resolve<IDownloadController>().DownloadProgressChanged += (sender, e) => progress.Add((DownloadProgressEventArgs)e);
             var screen = phone.Validate(Server.Mobile, Server.Code);
             screen = phone.WaitFor("movie_titile \"Monsoon Over the Western Ghats\"");
             Assert.Contains("imageView image /data/tests/", screen);
             screen = phone.WaitFor("play_button image", 60);
             Assert.DoesNotContain("my_progress", screen);
+            Assert.Equal(DownloadStatus.Started, progress.First().DownloadStatus);
+            Assert.Equal(DownloadStatus.Completed, progress.Last().DownloadStatus);
+            var steps = progress.Where(p => p.DownloadStatus == DownloadStatus.InProgress).ToList();
+            Assert.Equal(Server.MovieLength / Constants.ChunkSize, steps.Count);
+            Assert.True(steps.Zip(steps.Skip(1), (a, b) => a.BytesReceived < b.BytesReceived && a.TimeRemaining >= TimeSpan.Zero).All(x => x));
+            Assert.All(progress, p => Assert.Equal(Server.MovieLength, p.TotalBytesToReceive));
 
             var container = ContainerManager.Container;
             var movie = container.Resolve<ILibraryController>().GetNewMovies().Single();
             var stored = File.ReadAllBytes(movie.MediaFilePath);
             Assert.Equal(_server.Movie.Length, stored.Length);
-            var chunk = Alsator.ClientApps.Core.Infrastructure.Constants.ChunkSize;
+            var chunk = Constants.ChunkSize;
             Assert.Equal(_server.Movie.Take(10 * chunk), stored.Take(10 * chunk));
             var block = stored.Skip(10 * chunk).Take(chunk).ToArray();
             Assert.NotEqual(_server.Movie.Skip(10 * chunk).Take(chunk), block);

@@ -11,8 +11,8 @@ using DownloadProgressChangedEventArgs = Alsator.ClientApps.Core.EventArgs.Downl
 namespace Alsator.ClientApps.Android.Infrastructure
 {
     /// <summary>
-    /// Streams one HTTP download and reports it through DownloadProgressChanged: one Info event
-    /// with the total, Progress events each carrying exactly ChunkSize bytes, then one Done event
+    /// Streams one HTTP download and reports it through DownloadProgressChanged: one Started event
+    /// with the total, InProgress events each carrying exactly ChunkSize bytes, then one Completed event
     /// with the remainder.
     /// </summary>
     public class Downloader : IDownloader
@@ -30,7 +30,7 @@ namespace Alsator.ClientApps.Android.Infrastructure
         private byte[] _bufferRead;
         private int _currentBufferLength;
         /// <summary>
-        /// Cleared by any Error; once false, every later event is swallowed, so a cancelled or
+        /// Cleared by any Failed; once false, every later event is swallowed, so a cancelled or
         /// failed download stays silent.
         /// </summary>
         private bool _isInValidState;
@@ -156,7 +156,7 @@ namespace Alsator.ClientApps.Android.Infrastructure
                 }
                 else
                 {
-                    // A zero-byte read means end of stream; Done carries whatever is left, which
+                    // A zero-byte read means end of stream; Completed carries whatever is left, which
                     // may be zero bytes.
                     _responseStream.Close();
                     _response.Close();
@@ -178,8 +178,8 @@ namespace Alsator.ClientApps.Android.Infrastructure
         #region PublicMethods
 
         /// <summary>
-        /// The abort usually makes the pending callback throw too; its Error event is suppressed
-        /// because Error already cleared _isInValidState here.
+        /// The abort usually makes the pending callback throw too; its Failed event is suppressed
+        /// because Failed already cleared _isInValidState here.
         /// </summary>
         public void CancelDownload()
         {
@@ -212,7 +212,7 @@ namespace Alsator.ClientApps.Android.Infrastructure
                         break;
                     case DownloadStatus.InProgress:
                     case DownloadStatus.Completed:
-                        // At most ChunkSize bytes go out per event; with Done the buffer is always
+                        // At most ChunkSize bytes go out per event; with Completed the buffer is always
                         // below ChunkSize, so it is sent whole.
                         additionalBytes = (bufferLength > Constants.ChunkSize ? bufferLength - Constants.ChunkSize : 0);
                         int length = bufferLength - additionalBytes;

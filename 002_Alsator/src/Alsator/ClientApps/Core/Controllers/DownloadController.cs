@@ -117,7 +117,6 @@ namespace Alsator.ClientApps.Core.Controllers
                 catch (Exception exception)
                 {
                     _logger.Log(GetType(), "StartDownload", LogLevel.Error, string.Format("Download failed. Movie Key<{0}>, Exception<{1}>", movie.Key, exception), LogCategory.Downloading);
-                    mediaFile.Close();
                     args.DownloadStatus = DownloadStatus.Failed;
                 }
                 if (args.DownloadStatus == DownloadStatus.Failed)
