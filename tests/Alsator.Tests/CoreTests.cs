@@ -87,6 +87,7 @@ namespace Alsator.Tests
             var encrypted = provider.Encrypt("movie list", "passphrase", new[] { "device", "account" });
             Assert.NotEqual("movie list", encrypted);
             Assert.Equal("movie list", provider.Decrypt(encrypted, "passphrase", new[] { "device", "account" }));
+            Assert.Equal("Amélie à Paris", provider.Decrypt(provider.Encrypt("Amélie à Paris", "passphrase", new[] { "device" }), "passphrase", new[] { "device" }));
             Assert.ThrowsAny<Exception>(() => Assert.Equal("movie list", provider.Decrypt(encrypted, "passphrase", new[] { "device", "other" })));
             Assert.Throws<ArgumentException>(() => provider.Encrypt("movie list", "passphrase", new string[0]));
         }
@@ -125,6 +126,22 @@ namespace Alsator.Tests
                 var tail = new MemoryStream();
                 Assert.Equal(50, stream.Read(plain.Length - 50, null, 0, 100, tail));
                 Assert.Equal(plain.Skip(plain.Length - 50), tail.ToArray());
+
+                // A movie over 2 GB: its tail lies past an int's range, and so does a read of it
+                // all, which here stops when the player has closed the connection.
+                var large = Path.ChangeExtension(movie.MediaFilePath, ".large.mp4");
+                using (var file = File.Create(large))
+                {
+                    file.SetLength(3L << 30);
+                    file.Seek(-50, SeekOrigin.End);
+                    file.Write(plain, 0, 50);
+                }
+                var largeStream = new MovieFileStream(new MovieToBePlayed { MovieKey = movie.Key, FilePath = large });
+                Assert.Equal(50, largeStream.Read((3L << 30) - 50, read, 0, 50));
+                Assert.Equal(plain.Take(50), read.Take(50));
+                var closed = new MemoryStream();
+                closed.Close();
+                Assert.Equal(3L << 30, largeStream.Read(0, null, 0, 3L << 30, closed));
             });
         }
 

@@ -45,8 +45,8 @@ namespace Alsator.ClientApps.Core
             var endBlockIndex = (int)(endPosition / Constants.ChunkSize);
             var currentBlockIndex = startBlockIndex;
 
-            var startPositionInFile = startBlockIndex * Constants.ChunkSize;
-            var howManyBytesLeftToRead = Convert.ToInt32(endPosition - startPosition + 1);
+            var startPositionInFile = (long)startBlockIndex * Constants.ChunkSize;
+            var howManyBytesLeftToRead = endPosition - startPosition + 1;
 
             _fileStream.Seek(startPositionInFile, SeekOrigin.Begin);
             while (howManyBytesLeftToRead > 0)
@@ -87,7 +87,7 @@ namespace Alsator.ClientApps.Core
 
                     if (dataBlockLength > howManyBytesLeftToRead)
                     {
-                        dataBlockLength = howManyBytesLeftToRead;
+                        dataBlockLength = (int)howManyBytesLeftToRead;
                     }
                 }
                 else if (currentBlockIndex < endBlockIndex)
@@ -100,7 +100,7 @@ namespace Alsator.ClientApps.Core
                 {
                     // last block
                     dataBlockStartPosition = 0;
-                    dataBlockLength = howManyBytesLeftToRead;
+                    dataBlockLength = (int)howManyBytesLeftToRead;
                 }
 
                 if (array != null)

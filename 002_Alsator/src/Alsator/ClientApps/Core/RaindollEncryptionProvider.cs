@@ -25,13 +25,13 @@ namespace Alsator.ClientApps.Core
                 GenerateKeyAndIv(passphrase, grains, out key, out iv);
                 var encryptor = crypto.CreateEncryptor(key, iv);
 
-                var plainBytes = System.Text.Encoding.ASCII.GetBytes(plainText);
+                var plainBytes = System.Text.Encoding.UTF8.GetBytes(plainText);
 
                 using (var plainStream = new MemoryStream())
                 {
                     using (var encryptorStream = new CryptoStream(plainStream, encryptor, CryptoStreamMode.Write))
                     {
-                        encryptorStream.Write(plainBytes, 0, plainText.Length);
+                        encryptorStream.Write(plainBytes, 0, plainBytes.Length);
                         encryptorStream.FlushFinalBlock();
                         encryptorStream.Close();
                     }

@@ -26,7 +26,7 @@ namespace Shared.Common.Utilities
             // Only spaces are trimmed here; tabs and newlines are handled per entry by Clean.
             string listOfEmailAddressesTrimmed = listOfEmailAddresses.Trim(' ');
 
-            string[] customerEmailAddressList = listOfEmailAddressesTrimmed.Split(new[] { "," , ";" , Environment.NewLine}, StringSplitOptions.RemoveEmptyEntries);
+            string[] customerEmailAddressList = listOfEmailAddressesTrimmed.Split(new[] { "," , ";" , "\n"}, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (var customerEmailAddress in customerEmailAddressList)
             {

@@ -149,7 +149,7 @@ namespace Alsator.ClientApps.Core.Controllers
         {
             if (_movies != null)
             {
-                foreach (var movie in GetNewMovies())
+                foreach (var movie in _movies)
                 {
                     DeleteMediaFiles(movie);
                 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
@@ -22,6 +23,7 @@ namespace Alsator.ClientApps.Core.Infrastructure
         private readonly ILogUploadProvider _logglyLogUploadProvider;
         private readonly ILogUploadProvider _alsatorLogUploadProvider;
         private readonly IAppController _appController;
+        private readonly ConcurrentDictionary<string, bool> _pendingUploads = new ConcurrentDictionary<string, bool>();
         private Timer _timer;
 
         /// <summary>
@@ -50,8 +52,8 @@ namespace Alsator.ClientApps.Core.Infrastructure
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread; an exception from reading or parsing one file ends the
-        /// scan before the next timer is created, stopping all later scans.
+        /// Runs on a thread-pool thread; a file that cannot be read or parsed (locked, empty or
+        /// corrupt) is left for a later scan, and the next timer is always created.
         /// </summary>
         private void ScanAndUploadLogs()
         {
@@ -65,9 +67,14 @@ namespace Alsator.ClientApps.Core.Infrastructure
             {
                 foreach (var file in logFolder.GetFiles())
                 {
-                    // Uploads are asynchronous, so a file still pending from the last scan can be
-                    // read and sent again, giving duplicate entries.
-                    UploadLog(file.FullName);
+                    try
+                    {
+                        UploadLog(file.FullName);
+                    }
+                    catch (Exception)
+                    {
+                        // Left for a later scan.
+                    }
                 }
             }
 
@@ -81,6 +88,11 @@ namespace Alsator.ClientApps.Core.Infrastructure
             LogEntry logEntry = JsonConvert.DeserializeObject<LogEntry>(Decrypt(File.ReadAllText(fullPath)));
 
             logEntry.AppName = _appName;
+            // Uploads are asynchronous, so a file still pending from the last scan is not sent again.
+            if (!_pendingUploads.TryAdd(fullPath, true))
+            {
+                return;
+            }
             // Failed uploads leave the file in place, so it is retried on a later scan.
             Action<bool> uploadComplete = result =>
                 {
@@ -88,6 +100,8 @@ namespace Alsator.ClientApps.Core.Infrastructure
                     {
                         File.Delete(fullPath);
                     }
+                    bool pending;
+                    _pendingUploads.TryRemove(fullPath, out pending);
                 };
 
             // Connection state is read per file, so files in one scan may go to different
