@@ -151,6 +151,8 @@ namespace Alsator.ClientApps.Android
 
         private void CancelDownload(object sender, EventArgs e)
         {
+            // Unsubscribed first, so the cancelled download is not reported as failed.
+            _downloadController.DownloadProgressChanged -= HandleDownloadProgressChanged;
             _downloadController.CancelActiveDownload();
             SetStateAndUpdateView(DownloadsViewState.Validation);
         }
@@ -181,12 +183,12 @@ namespace Alsator.ClientApps.Android
                 try
                 {
                     // The callback may arrive off the UI thread, so every branch marshals back
-                    // with RunOnUiThread.
+                    // with RunOnUiThread; once the user has left, Activity is null and it is dropped.
                     _downloadController.ValidateAsync(mobileNo, code, (result) =>
                     {
                         if (result.IsSuccess)
                         {
-                            this.Activity.RunOnUiThread(() =>
+                            this.Activity?.RunOnUiThread(() =>
                             {
                                 _movie = result.Result.MovieDetails;
 
@@ -220,7 +222,7 @@ namespace Alsator.ClientApps.Android
                         }
                         else
                         {
-                            this.Activity.RunOnUiThread(() =>
+                            this.Activity?.RunOnUiThread(() =>
                             {
                                 HideLoadingIndicator();
                                 _alertReporter.ReportAlert(AlertCategory.Info, AlertType.Inline, ErrorCode.EnterCode, AlertLevel.High);
@@ -242,14 +244,14 @@ namespace Alsator.ClientApps.Android
 
         private void HandleDownloadProgressChanged(object sender, EventArgs e)
         {
-            this.Activity.RunOnUiThread(() =>
+            this.Activity?.RunOnUiThread(() =>
             {
                 var args = e as DownloadProgressEventArgs;
                 // Percent of bytes received, e.g. 50 MB of 200 MB gives 25. The float division
                 // gives NaN or infinity, not an exception, when the total is 0.
                 this._progressBar.Progress = (int)((float)args.BytesReceived / (float)args.TotalBytesToReceive * 100);
-                // mm:ss drops hours, so 1h05m remaining shows as 05:00.
-                this._downloadTime.Text = args.TimeRemaining.ToString("mm\\:ss");
+                // mm:ss, with the hours in front from one hour on, e.g. 1:05:00.
+                this._downloadTime.Text = args.TimeRemaining.ToString(args.TimeRemaining.TotalHours >= 1 ? "h\\:mm\\:ss" : "mm\\:ss");
                 this._downloadPercent.Text = " / " + (int)((float)args.BytesReceived / (float)args.TotalBytesToReceive * 100) + "%";
 
                 switch (args.DownloadStatus)
@@ -269,9 +271,10 @@ namespace Alsator.ClientApps.Android
                         break;
 
                     case DownloadStatus.Failed: // download error
-                        _downloadsViewState = DownloadsViewState.Validation;
+                        SetStateAndUpdateView(DownloadsViewState.Validation);
                         _downloadController.DownloadProgressChanged -= HandleDownloadProgressChanged;
                         _progressBar.Progress = 0;
+                        _alertReporter.ReportAlert(AlertCategory.Info, AlertType.Inline, ErrorCode.DownloadFailed, AlertLevel.High);
                         break;
                 }
             });

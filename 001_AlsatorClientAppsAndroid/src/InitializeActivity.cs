@@ -47,8 +47,7 @@ namespace Alsator.ClientApps.Android
 		{
             base.OnStart();
 
-            // Runs on every OnStart, so returning to this activity initializes again and starts
-            // another activity.
+            // The activity finishes once it has started the next one, so this runs once per launch.
             _appController.Intialize();
 
 			var _securityController = ContainerManager.Container.Resolve<ISecurityController>();
@@ -63,7 +62,7 @@ namespace Alsator.ClientApps.Android
 				var intent = new Intent(this, typeof(MainTabActivity));
                 StartActivity(intent);
             }
-
+            Finish();
 		}
         #region Methods
 		private void Initialize()
@@ -84,8 +83,8 @@ namespace Alsator.ClientApps.Android
         {
             var data = Intent.Data;
             // Only links with the alsator scheme are used, matched case-insensitively; the first
-            // two path segments are taken as mobile number and code, and fewer than two throws.
-            if (data != null && data.Scheme.ToLower() == "alsator")
+            // two path segments are taken as mobile number and code, and a link with fewer is ignored.
+            if (data != null && data.Scheme.ToLower() == "alsator" && data.PathSegments.Count > 1)
             {
                 IList<string> pathSegments = data.PathSegments;
                 MobileNumber = pathSegments[0];

@@ -58,12 +58,14 @@ namespace Alsator.ClientApps.Android
         /// </summary>
         private void LoadMovies()
         {
-            // A new list each time so the adapter already bound is not changed under it.
-            _movieList = new List<MovieInfoViewModel>();
-            _libraryController.GetExpiredMovies().ForEach(m => _movieList.Add(new MovieInfoViewModel(m)));
+            // A new list each time so the adapter already bound is not changed under it; it is
+            // filled first and taken over on the UI thread.
+            var movieList = new List<MovieInfoViewModel>();
+            _libraryController.GetExpiredMovies().ForEach(m => movieList.Add(new MovieInfoViewModel(m)));
             
             Application.SynchronizationContext.Post(_ =>
             {
+                _movieList = movieList;
                 if (_movieList.Count == 0)
                     _list.Adapter = new ExpiredMovieListAdapter(this, new List<MovieInfoViewModel>());
                 else

@@ -67,13 +67,14 @@ namespace Alsator.ClientApps.Android
 		/// </summary>
 		private void LoadMovies()
 		{
-			_movieList = new List<MovieInfoViewModel> ();
-			_libraryController.GetNewMovies ().ForEach (m => _movieList.Add (new MovieInfoViewModel (m)));
+			var movieList = new List<MovieInfoViewModel> ();
+			_libraryController.GetNewMovies ().ForEach (m => movieList.Add (new MovieInfoViewModel (m)));
 
 			// Widget changes are posted to the application's synchronization context because
 			// MovieChanged may be raised from a worker thread, such as a delete queued on the
-			// thread pool.
+			// thread pool; the list is filled first and taken over on the UI thread.
 			Application.SynchronizationContext.Post (_ => {
+				_movieList = movieList;
 				if (_movieList.Count == 0) {
 					_noMovies.Visibility = ViewStates.Visible;
 					_list.Visibility = ViewStates.Gone;

@@ -19,6 +19,8 @@ namespace Alsator.ClientApps.Android
         #region Variables
 
         List<LinearLayout> _fragmentContainers = new List<LinearLayout>();
+        private IAlertReporter _alertReporter;
+        private AlertReporterEventHandler _showAlert;
         #endregion
         protected override void OnCreate(Bundle bundle)
         {
@@ -36,9 +38,10 @@ namespace Alsator.ClientApps.Android
             AddTab("My Library", 0, 1);
             AddTab("Help", 0, 2);
 
-            // Subscribes to a container-resolved reporter and never unsubscribes, so each
-            // recreation of this activity adds another handler that still holds the old activity.
-            ContainerManager.Container.Resolve<IAlertReporter>().AlertStateChanged += args =>
+            // Subscribes to a container-resolved reporter until OnDestroy, so a destroyed activity
+            // shows no alerts.
+            _alertReporter = ContainerManager.Container.Resolve<IAlertReporter>();
+            _showAlert = args =>
             {
                 var alert = new AlertDialog.Builder(this).Create();
                 var alertItem = AlertUtils.GetLocalizedErrorStringForError(args.ErrorCode, args.AlertType);
@@ -47,6 +50,13 @@ namespace Alsator.ClientApps.Android
                 alert.SetButton("Ok", (o, e) => alert.Dismiss());
                 alert.Show();
             };
+            _alertReporter.AlertStateChanged += _showAlert;
+        }
+
+        protected override void OnDestroy()
+        {
+            _alertReporter.AlertStateChanged -= _showAlert;
+            base.OnDestroy();
         }
 
         private void AddTab(string tabText, int iconResourceId, int index)

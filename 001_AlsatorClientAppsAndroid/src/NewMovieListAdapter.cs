@@ -27,6 +27,8 @@ namespace Alsator.ClientApps.Android
 
 		private readonly ILibraryController _libraryController;
 
+		private readonly Dictionary<View, EventHandler> _clickHandlers = new Dictionary<View, EventHandler> ();
+
 		public NewMovieListAdapter (LibraryNewMovieFragment context, List<MovieInfoViewModel> items)
 		{
 			_context = context;
@@ -70,14 +72,14 @@ namespace Alsator.ClientApps.Android
 			movieExpiry.Text = "Valid till " + DateTimeConverter (item.ExpiresOn);
 
 			var playButton = view.FindViewById<ImageView> (Resource.Id.play_button);
-			// The handler captures this row's item, so a tap plays the movie shown in that row
-			// when the handler was added.
-			playButton.Click += (sender, e) => {
+			// The handler captures this row's item and replaces the one of the row's earlier item, so
+			// a tap plays the movie shown in that row.
+			SetClick (playButton, (sender, e) => {
 				PlayMovie (item.Key);
-			};
+			});
 			
 			var deleteButton = view.FindViewById<TextView> (Resource.Id.delete_button);
-			deleteButton.Click += delegate(object sender, EventArgs e) {
+			SetClick (deleteButton, delegate(object sender, EventArgs e) {
 				new AlertDialog.Builder (_context.Activity).SetPositiveButton ("Yes", (s, args) => {
 					if (item != null) {
 						// The delete runs on a thread-pool thread, so the dialog callback returns
@@ -90,9 +92,22 @@ namespace Alsator.ClientApps.Android
 					}
 				}).SetNegativeButton ("No", (s, args) => {
 				}).SetMessage ("Do you really want to delete this movie? ").SetTitle ("Delete Movie").Show ();
-				};
+				});
 
 			return view;
+		}
+
+		/// <summary>
+		/// A recycled row's button still has the handler for the item it showed before; that one is
+		/// removed, so a tap acts on the row's current item alone.
+		/// </summary>
+		void SetClick (View button, EventHandler handler)
+		{
+			EventHandler previous;
+			if (_clickHandlers.TryGetValue (button, out previous))
+				button.Click -= previous;
+			_clickHandlers [button] = handler;
+			button.Click += handler;
 		}
 
 		public void PlayMovie(string movieKey)

@@ -57,20 +57,25 @@ namespace Alsator.ClientApps.Android
             {
                 var nextActivity = new Intent(this, typeof(MainTabActivity));
                 StartActivity(nextActivity);
+                Finish();
             }
         }
 
         private void RegisterDevice()
         {
-            // The spinner is never dismissed here; it can only be cancelled by leaving the
-            // activity, since SetCancelable(false) blocks the back button.
+            // SetCancelable(false) blocks the back button; the spinner is dismissed when the
+            // registration call returns.
             var progress = new ProgressDialog(this);
             progress.Indeterminate = true;
             progress.SetProgressStyle(ProgressDialogStyle.Spinner);
             progress.SetMessage("Registering device...");
             progress.SetCancelable(false);
             progress.Show();
-            _securityController.RegisterDeviceAsync(Initialize);
+            _securityController.RegisterDeviceAsync(() =>
+            {
+                progress.Dismiss();
+                Initialize();
+            });
         }
     }
 }

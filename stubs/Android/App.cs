@@ -68,6 +68,20 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnDestroy()
+        {
+        }
+
+        /// <summary>
+        /// Takes the activity off the back stack; its callers start the next activity first.
+        /// </summary>
+        public void Finish()
+        {
+            Phone.Device.Finish(this);
+        }
+
+        internal bool Destroyed { get; private set; }
+
         internal void PerformCreate()
         {
             OnCreate(null);
@@ -76,6 +90,19 @@ namespace Android.App
         internal void PerformStart()
         {
             OnStart();
+        }
+
+        /// <summary>
+        /// As on Android, the activity's fragments are detached, so their Activity is null after it.
+        /// </summary>
+        internal void PerformDestroy()
+        {
+            Destroyed = true;
+            OnDestroy();
+            foreach (var fragment in PendingFragments)
+            {
+                fragment.Activity = null;
+            }
         }
 
         public void SetContentView(int layoutResId)
@@ -199,6 +226,10 @@ namespace Android.App
 
         public void Show()
         {
+            if (_owner.Destroyed)
+            {
+                throw new InvalidOperationException("Unable to add window -- is your activity running?");
+            }
             if (!IsShowing)
             {
                 _owner.Dialogs.Add(this);

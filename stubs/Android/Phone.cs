@@ -175,8 +175,17 @@ namespace Android
             }
             if (below != null && IsNoHistory(below))
             {
-                _backStack.Remove(below);
+                Finish(below);
             }
+        }
+
+        internal void Finish(Activity activity)
+        {
+            RunOnUiThread(() =>
+            {
+                _backStack.Remove(activity);
+                activity.PerformDestroy();
+            });
         }
 
         private static bool IsNoHistory(Activity activity)
@@ -347,7 +356,7 @@ namespace Android
                 case "back":
                     Invoke(() =>
                     {
-                        _backStack.RemoveAt(_backStack.Count - 1);
+                        Finish(Top);
                         if (Top != null)
                         {
                             Top.PerformStart();

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 using Alsator.ClientApps.Android;
 using Alsator.ClientApps.Core;
 using Alsator.ClientApps.Core.EventArgs;
@@ -37,14 +38,20 @@ namespace Alsator.Tests
         [Fact]
         public void J1_Launch_ReadsTheLinkIntoTheFormAndARestartGoesStraightToTheTabs()
         {
-            var phone = Device.Registered("alsator://open/9876543210/1111");
+            // A link short of a code is ignored; Back from the tabs leaves the app.
+            var phone = Device.Registered("alsator://open/9876543210");
+            Assert.Contains("mobile_text \"\"", phone.Screen());
+            phone.Run("back");
+            phone.WaitFor("(app closed)");
+
+            var registrations = File.ReadAllLines(Path.Combine(_server.DataFolder, "registered-devices.txt")).Length;
+            phone = Device.Launch("alsator://open/9876543210/1111").Ready();
             var screen = phone.Screen();
             Assert.Contains("mobile_text \"9876543210\"", screen);
             Assert.Contains("code_text \"1111\"", screen);
-
-            var registrations = File.ReadAllLines(Path.Combine(_server.DataFolder, "registered-devices.txt")).Length;
-            phone = Device.Launch().Ready();
             Assert.Equal(registrations, File.ReadAllLines(Path.Combine(_server.DataFolder, "registered-devices.txt")).Length);
+            phone.Run("back");
+            phone.WaitFor("(app closed)");
         }
 
         [Fact]
@@ -150,6 +157,25 @@ namespace Alsator.Tests
         }
 
         [Fact]
+        public void J5_Download_AFailureShowsTheFormAgainWithAnAlert()
+        {
+            var phone = Device.Registered();
+            phone.Validate(Server.Mobile, Server.LargeCode);
+            Assert.True(phone.WaitUntil(() => Regex.IsMatch(phone.Screen(), "my_progress progress [1-9]")));
+            _server.Stop();
+            try
+            {
+                var screen = phone.WaitFor("Movie download failed. Please retry.");
+                Assert.Contains("download_view", screen);
+                Assert.DoesNotContain("downloading_view", screen);
+            }
+            finally
+            {
+                _server.Start();
+            }
+        }
+
+        [Fact]
         public void J6_Play_FromTheDownloadScreenAndFromALibraryRowReadsTheOriginalMovie()
         {
             var phone = Device.Registered();
@@ -236,6 +262,9 @@ namespace Alsator.Tests
         public void J11_Alerts_AReportedAlertShowsAsADialog()
         {
             var phone = Device.Registered();
+            // A tab screen that has been left shows no more alerts.
+            phone.Run("start MainTabActivity");
+            phone.Run("back");
             ContainerManager.Container.Resolve<IAlertReporter>().ReportAlert(new AlsatorApplicationException("clock", ErrorCode.InvalidDeviceTime));
             var alert = AlertUtils.GetLocalizedErrorStringForError(ErrorCode.InvalidDeviceTime, AlertType.Unknown);
             phone.WaitFor(string.Format("dialog \"{0}\": {1} [Ok]", alert.Title, alert.Message));
@@ -251,6 +280,14 @@ namespace Alsator.Tests
             Assert.DoesNotContain(Directory.GetFiles(logs), f => File.ReadAllText(f).Contains("register client app"));
 
             var written = Directory.GetFiles(logs);
+            // Files the logger has only just created (empty yet) are left for a later scan, and the
+            // files listed after them still go: here one is listed first.
+            var beingWritten = new List<string>();
+            while (!beingWritten.Contains(Directory.GetFiles(logs).First()))
+            {
+                beingWritten.Add(Path.Combine(logs, "being-written-" + beingWritten.Count));
+                File.WriteAllText(beingWritten.Last(), string.Empty);
+            }
             var phone = Device.Launch().Ready();
             Assert.True(phone.WaitUntil(() => _server.LogRecord.Contains("Completed call to register client app") && !written.Any(File.Exists)));
         }

@@ -24,6 +24,7 @@ namespace Alsator.Tests
         public const string Code = "1111";
         public const string ExpiredCode = "3333";
         public const string HugeCode = "4444";
+        public const string LargeCode = "5555";
         public const int MovieLength = 25600000;
 
         private Process _process;
@@ -45,13 +46,19 @@ namespace Alsator.Tests
             {
                 huge.SetLength(1L << 40);
             }
+            using (var large = File.Create(Path.Combine(DataFolder, "large.bin")))
+            {
+                large.SetLength(1L << 30);
+            }
             File.WriteAllText(Path.Combine(DataFolder, "catalogue.json"), @"[
   { ""Code"": ""1111"", ""Mobile"": ""9876543210"", ""Media"": ""movie.bin"", ""Poster"": ""poster.png"",
     ""Movie"": { ""Key"": ""movie-new"", ""Title"": ""Monsoon Over the Western Ghats"", ""LengthInSecs"": 7260, ""ExpiryInDaysRemaining"": 30 } },
   { ""Code"": ""3333"", ""Mobile"": ""9876543210"", ""Media"": ""movie.bin"", ""Poster"": ""poster.png"",
     ""Movie"": { ""Key"": ""movie-old"", ""Title"": ""The Old Reel"", ""LengthInSecs"": 5400, ""PsExpiryDate"": ""2020-01-01T00:00:00Z"" } },
   { ""Code"": ""4444"", ""Mobile"": ""9876543210"", ""Media"": ""huge.bin"", ""Poster"": ""poster.png"",
-    ""Movie"": { ""Key"": ""movie-huge"", ""Title"": ""Endless"", ""LengthInSecs"": 600 } }
+    ""Movie"": { ""Key"": ""movie-huge"", ""Title"": ""Endless"", ""LengthInSecs"": 600 } },
+  { ""Code"": ""5555"", ""Mobile"": ""9876543210"", ""Media"": ""large.bin"", ""Poster"": ""poster.png"",
+    ""Movie"": { ""Key"": ""movie-large"", ""Title"": ""Long Night"", ""LengthInSecs"": 600 } }
 ]");
             Start();
         }

@@ -13,7 +13,7 @@ namespace Alsator.ClientApps.Android.Infrastructure
     /// <summary>
     /// Streams one HTTP download and reports it through DownloadProgressChanged: one Started event
     /// with the total, InProgress events each carrying exactly ChunkSize bytes, then one Completed event
-    /// with the remainder.
+    /// with the remainder, or one Failed event.
     /// </summary>
     public class Downloader : IDownloader
     {
@@ -30,8 +30,8 @@ namespace Alsator.ClientApps.Android.Infrastructure
         private byte[] _bufferRead;
         private int _currentBufferLength;
         /// <summary>
-        /// Cleared by any Failed; once false, every later event is swallowed, so a cancelled or
-        /// failed download stays silent.
+        /// Cleared by the first Failed, which is raised; once false, every later event is swallowed,
+        /// so a cancelled or failed download reports Failed once.
         /// </summary>
         private bool _isInValidState;
         #endregion
@@ -157,7 +157,11 @@ namespace Alsator.ClientApps.Android.Infrastructure
                 else
                 {
                     // A zero-byte read means end of stream; Completed carries whatever is left, which
-                    // may be zero bytes.
+                    // may be zero bytes. Short of the announced length, the connection was lost.
+                    if (_bytesRead < _totalBytesToReceive)
+                    {
+                        throw new IOException("The stream ended before the whole movie arrived");
+                    }
                     _responseStream.Close();
                     _response.Close();
                     _logger.Info(string.Format("Download successful, Movie={0}",_request.RequestUri.AbsoluteUri),LogCategory.Downloading);
@@ -166,6 +170,7 @@ namespace Alsator.ClientApps.Android.Infrastructure
             }
             catch (Exception exception)
             {
+                _response.Close();
                 _logger.Info(string.Format("Download failed, Movie={0}, Exception={1}",_request.RequestUri.AbsoluteUri,exception.ToString()),LogCategory.Downloading);
                 FireDownloadProgressChanged(DownloadStatus.Failed);
             }
@@ -178,8 +183,8 @@ namespace Alsator.ClientApps.Android.Infrastructure
         #region PublicMethods
 
         /// <summary>
-        /// The abort usually makes the pending callback throw too; its Failed event is suppressed
-        /// because Failed already cleared _isInValidState here.
+        /// The abort usually makes the pending callback throw too; only the first of the two Failed
+        /// events is raised, since it clears _isInValidState.
         /// </summary>
         public void CancelDownload()
         {
@@ -196,10 +201,13 @@ namespace Alsator.ClientApps.Android.Infrastructure
         /// </summary>
         private int FireDownloadProgressChanged(DownloadStatus status, byte[] buffer = null, int bufferLength = 0)
         {
-            if (status == DownloadStatus.Failed || !_isInValidState)
+            if (!_isInValidState)
+            {
+                return 0;
+            }
+            if (status == DownloadStatus.Failed)
             {
                 _isInValidState = false;
-                return 0;
             }
             var temporaryEvent = DownloadProgressChanged;
             if (temporaryEvent != null)
@@ -208,7 +216,8 @@ namespace Alsator.ClientApps.Android.Infrastructure
                 switch (status)
                 {
                     case DownloadStatus.Started:
-                        temporaryEvent(this, new DownloadProgressChangedEventArgs(DownloadStatus.Started,_bytesRead,_totalBytesToReceive));
+                    case DownloadStatus.Failed:
+                        temporaryEvent(this, new DownloadProgressChangedEventArgs(status,_bytesRead,_totalBytesToReceive));
                         break;
                     case DownloadStatus.InProgress:
                     case DownloadStatus.Completed:
