@@ -282,13 +282,14 @@ namespace Alsator.ClientApps.Android
 
         /// <summary>
         /// The state is stored at once while the view change is posted to the UI thread, so callers
-        /// see the new state before the screen updates.
+        /// see the new state before the screen updates; a fragment whose activity is gone (still
+        /// called through the static tab events) only stores it.
         /// </summary>
         private void SetStateAndUpdateView(DownloadsViewState viewState)
         {
             _downloadsViewState = viewState;
 
-            this.Activity.RunOnUiThread(() =>
+            this.Activity?.RunOnUiThread(() =>
             {
                 switch (_downloadsViewState)
                 {

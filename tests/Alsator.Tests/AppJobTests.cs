@@ -141,6 +141,11 @@ namespace Alsator.Tests
             var block = stored.Skip(10 * chunk).Take(chunk).ToArray();
             Assert.NotEqual(_server.Movie.Skip(10 * chunk).Take(chunk), block);
             Assert.Equal(_server.Movie.Skip(10 * chunk).Take(chunk), container.Resolve<ISecurityController>().GetDslEncryptionProvider(movie.Key).Decrypt(block, 10));
+
+            // Leaving from another tab after the download, the app starts again.
+            phone.Run("tab My Library");
+            phone.Run("back");
+            Device.Launch().Ready();
         }
 
         [Fact]
