@@ -83,7 +83,7 @@ namespace Alsator.Tests
         [Fact]
         public void AppDataEncryption_RoundTripsAndAWrongGrainDoesNotDecrypt()
         {
-            var provider = new RaindollEncryptionProvider();
+            var provider = new RijndaelEncryptionProvider();
             var encrypted = provider.Encrypt("movie list", "passphrase", new[] { "device", "account" });
             Assert.NotEqual("movie list", encrypted);
             Assert.Equal("movie list", provider.Decrypt(encrypted, "passphrase", new[] { "device", "account" }));

@@ -19,7 +19,7 @@ namespace Alsator.ClientApps.Core
             var container = new TinyIoCContainer();
             container.Register<IRestClient, RestClient>().AsSingleton();
             container.Register<ILogger, Logger>().AsSingleton();
-            container.Register<IAppDataEncryptionProvider, RaindollEncryptionProvider>().AsSingleton();
+            container.Register<IAppDataEncryptionProvider, RijndaelEncryptionProvider>().AsSingleton();
             // Multi-instance because each provider is initialised for one movie.
             container.Register<IMediaFileEncryptionProvider, DotnetCtrEncrypter>().AsMultiInstance();
             container.Register<IDeviceAgent, DeviceAgent>().AsSingleton();

@@ -9,7 +9,7 @@ using System.Text;
 
 namespace Alsator.ClientApps.Core
 {
-    public class RaindollEncryptionProvider : IAppDataEncryptionProvider
+    public class RijndaelEncryptionProvider : IAppDataEncryptionProvider
     {
         public string Encrypt(string plainText, string passphrase, IList<string> grains)
         {
