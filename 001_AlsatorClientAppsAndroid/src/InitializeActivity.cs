@@ -50,9 +50,9 @@ namespace Alsator.ClientApps.Android
             // The activity finishes once it has started the next one, so this runs once per launch.
             _appController.Intialize();
 
-			var _securityController = ContainerManager.Container.Resolve<ISecurityController>();
+			var securityController = ContainerManager.Container.Resolve<ISecurityController>();
 
-			if (!_securityController.IsDeviceRegistered())
+			if (!securityController.IsDeviceRegistered())
 			{
 				var intent = new Intent(this, typeof(RegisterDeviceActivity));
 				StartActivity(intent);

@@ -114,11 +114,11 @@ namespace Alsator.ClientApps.Android
 		{
 			// The controller returns the value that the player activity receives as its "url"
 			// extra.
-			string param = _libraryController.PrepareToPlayMovie (movieKey);
+			string url = _libraryController.PrepareToPlayMovie (movieKey);
 
-			Intent i = new Intent(_context.Activity, typeof(MoviePlayerActivity));
-			i.PutExtra("url", param);
-			_context.Activity.StartActivity(i);
+			Intent intent = new Intent(_context.Activity, typeof(MoviePlayerActivity));
+			intent.PutExtra("url", url);
+			_context.Activity.StartActivity(intent);
 		}
 
 		public string DateTimeConverter(DateTime input)

@@ -24,9 +24,9 @@ namespace Alsator.ClientApps.Core
         static void AddClientAppVersion(RestRequest request)
         {
             var headers = ContainerManager.Container.Resolve<ISecurityController>().GetAuthenticationHeaders();
-            foreach (var cookie in headers)
+            foreach (var header in headers)
             {
-                request.AddHeader(cookie.Key, cookie.Value);
+                request.AddHeader(header.Key, header.Value);
             }
         }
     }

@@ -27,16 +27,16 @@ namespace Alsator.ClientApps.Core
 
                 var plainBytes = System.Text.Encoding.UTF8.GetBytes(plainText);
 
-                using (var plainStream = new MemoryStream())
+                using (var memoryStream = new MemoryStream())
                 {
-                    using (var encryptorStream = new CryptoStream(plainStream, encryptor, CryptoStreamMode.Write))
+                    using (var encryptorStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
                     {
                         encryptorStream.Write(plainBytes, 0, plainBytes.Length);
                         encryptorStream.FlushFinalBlock();
                         encryptorStream.Close();
                     }
 
-                    var encryptedBytes = plainStream.ToArray();
+                    var encryptedBytes = memoryStream.ToArray();
                     return Convert.ToBase64String(encryptedBytes);
                 }
             }

@@ -10,11 +10,11 @@ namespace Alsator.ClientApps.Core.Controllers
     public class SecurityController : ISecurityController
     {
         #region Private Data Members
-        private string AppDataEncrytionParaphase = "<APP_DATA_PASSPHRASE>";
-        private string MoviePslParaphase = "<MOVIE_PSL_PASSPHRASE>";
+        private string AppDataEncryptionPassphrase = "<APP_DATA_PASSPHRASE>";
+        private string MoviePslPassphrase = "<MOVIE_PSL_PASSPHRASE>";
         private string AppTimeFileName = "8a124fca04ee4c3d964b2a2ce776c3cd";
         private string DeviceKeyFilename = "fdae85dbabb34919943106c7bb7256e0";
-        private string AccouKeyFilename = "250ecd5a6bf4470ca67b2ef4133a4bfb";
+        private string AccountKeyFilename = "250ecd5a6bf4470ca67b2ef4133a4bfb";
         private int MovieChunkSize = Constants.ChunkSize;
         private readonly IDeviceAgent _deviceAgent;
         private readonly ILocalFilePathProvider _localFilePathProvider;
@@ -75,16 +75,16 @@ namespace Alsator.ClientApps.Core.Controllers
         public IMediaFileEncryptionProvider GetPslMovieEncryptionProvider(string movieKey)
         {
             IMediaFileEncryptionProvider provider = ContainerManager.Container.Resolve<IMediaFileEncryptionProvider>();
-            provider.Intialize(MovieChunkSize, MoviePslParaphase, new[] {movieKey});
+            provider.Intialize(MovieChunkSize, MoviePslPassphrase, new[] {movieKey});
             return provider;
         }
 
         public IMediaFileEncryptionProvider GetDslEncryptionProvider(string movieKey)
         {
             IMediaFileEncryptionProvider provider = ContainerManager.Container.Resolve<IMediaFileEncryptionProvider>();
-            var paraphaseParts = new List<string>(2);
-            paraphaseParts.AddRange(new[] { movieKey, GetDeviceKey() });
-            provider.Intialize(MovieChunkSize, GetAccountKey(), paraphaseParts);
+            var grains = new List<string>(2);
+            grains.AddRange(new[] { movieKey, GetDeviceKey() });
+            provider.Intialize(MovieChunkSize, GetAccountKey(), grains);
             return provider;
         }
 
@@ -122,7 +122,7 @@ namespace Alsator.ClientApps.Core.Controllers
             {
                 File.Delete(filename);
             }
-            File.WriteAllText(filename, _appDataEncryptionProvider.Encrypt(time.ToString(), AppDataEncrytionParaphase, new List<string>{DeviceUtilities.GetUniqueKey(),"AccountKey"}));
+            File.WriteAllText(filename, _appDataEncryptionProvider.Encrypt(time.ToString(), AppDataEncryptionPassphrase, new List<string>{DeviceUtilities.GetUniqueKey(),"AccountKey"}));
         }
 
         public DateTime GetAppTime()
@@ -132,7 +132,7 @@ namespace Alsator.ClientApps.Core.Controllers
             if (File.Exists(filename))
             {
                 string encryptedTime = File.ReadAllText(filename);
-                var time = _appDataEncryptionProvider.Decrypt(encryptedTime, AppDataEncrytionParaphase, new List<string>{DeviceUtilities.GetUniqueKey(),"AccountKey"});
+                var time = _appDataEncryptionProvider.Decrypt(encryptedTime, AppDataEncryptionPassphrase, new List<string>{DeviceUtilities.GetUniqueKey(),"AccountKey"});
                 if (String.IsNullOrEmpty(time))
                 {
                     return new DateTime();
@@ -151,7 +151,7 @@ namespace Alsator.ClientApps.Core.Controllers
             {
                 File.Delete(filename);
             }
-            File.WriteAllText(filename, _appDataEncryptionProvider.Encrypt(key, AppDataEncrytionParaphase, new List<string> { DeviceUtilities.GetUniqueKey(), "DeviceKey" }));
+            File.WriteAllText(filename, _appDataEncryptionProvider.Encrypt(key, AppDataEncryptionPassphrase, new List<string> { DeviceUtilities.GetUniqueKey(), "DeviceKey" }));
         }
 
         private string GetDeviceKey()
@@ -160,8 +160,8 @@ namespace Alsator.ClientApps.Core.Controllers
             string filename = Path.Combine(path, DeviceKeyFilename);
             if (File.Exists(filename))
             {
-                string encryptedTime = File.ReadAllText(filename);
-                return _appDataEncryptionProvider.Decrypt(encryptedTime, AppDataEncrytionParaphase, new List<string> { DeviceUtilities.GetUniqueKey(), "DeviceKey" });
+                string encryptedKey = File.ReadAllText(filename);
+                return _appDataEncryptionProvider.Decrypt(encryptedKey, AppDataEncryptionPassphrase, new List<string> { DeviceUtilities.GetUniqueKey(), "DeviceKey" });
             }
             return null;
 
@@ -170,22 +170,22 @@ namespace Alsator.ClientApps.Core.Controllers
         private void StoreAccountKey(string key)
         {
             string path = _localFilePathProvider.GetAppDataFolderPath();
-            string filename = Path.Combine(path, AccouKeyFilename);
+            string filename = Path.Combine(path, AccountKeyFilename);
             if (File.Exists(filename))
             {
                 File.Delete(filename);
             }
-            File.WriteAllText(filename, _appDataEncryptionProvider.Encrypt(key, AppDataEncrytionParaphase, new List<string>{DeviceUtilities.GetUniqueKey(),"AccountKey"}));
+            File.WriteAllText(filename, _appDataEncryptionProvider.Encrypt(key, AppDataEncryptionPassphrase, new List<string>{DeviceUtilities.GetUniqueKey(),"AccountKey"}));
         }
 
         private string GetAccountKey()
         {
             string path = _localFilePathProvider.GetAppDataFolderPath();
-            string filename = Path.Combine(path, AccouKeyFilename);
+            string filename = Path.Combine(path, AccountKeyFilename);
             if (File.Exists(filename))
             {
-                string encryptedTime = File.ReadAllText(filename);
-                return _appDataEncryptionProvider.Decrypt(encryptedTime, AppDataEncrytionParaphase, new List<string> { DeviceUtilities.GetUniqueKey(), "AccountKey" });
+                string encryptedKey = File.ReadAllText(filename);
+                return _appDataEncryptionProvider.Decrypt(encryptedKey, AppDataEncryptionPassphrase, new List<string> { DeviceUtilities.GetUniqueKey(), "AccountKey" });
             }
             return null;
         }
