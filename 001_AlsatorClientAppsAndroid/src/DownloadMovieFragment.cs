@@ -249,10 +249,10 @@ namespace Alsator.ClientApps.Android
                 var args = e as DownloadProgressEventArgs;
                 // Percent of bytes received, e.g. 50 MB of 200 MB gives 25. The float division
                 // gives NaN or infinity, not an exception, when the total is 0.
-                this._progressBar.Progress = (int)((float)args.BytesReceived / (float)args.TotalBytesToReceive * 100);
+                this._progressBar.Progress = (int)((float)args.BytesReceived / args.TotalBytesToReceive * 100);
                 // mm:ss, with the hours in front from one hour on, e.g. 1:05:00.
                 this._downloadTime.Text = args.TimeRemaining.ToString(args.TimeRemaining.TotalHours >= 1 ? "h\\:mm\\:ss" : "mm\\:ss");
-                this._downloadPercent.Text = " / " + (int)((float)args.BytesReceived / (float)args.TotalBytesToReceive * 100) + "%";
+                this._downloadPercent.Text = " / " + (int)((float)args.BytesReceived / args.TotalBytesToReceive * 100) + "%";
 
                 switch (args.DownloadStatus)
                 {

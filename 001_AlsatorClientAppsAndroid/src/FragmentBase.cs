@@ -76,9 +76,8 @@ namespace Alsator.ClientApps.Android
                         dialog1.SetButton("Reset", (o1, e1) =>
                         {
                             dialog1.Dismiss();
-                            var _libraryController1 = ContainerManager.Container.Resolve<ILibraryController>();
                             // All movies are deleted before the clock is reset.
-                            _libraryController1.DeleteAllMovies();
+                            ContainerManager.Container.Resolve<ILibraryController>().DeleteAllMovies();
                             _appDateTimeProvider.Reset();
                         });
                         dialog1.SetButton2("Cancel", (o1, e1) =>

@@ -43,7 +43,7 @@ namespace Alsator.ClientApps.Android
 			_list = _view.FindViewById<ListView> (Resource.Id.list);
 			_list.ItemClick += OnListItemClick;
 
-			_libraryController = ContainerManager.Container.Resolve<ILibraryController>();;			
+			_libraryController = ContainerManager.Container.Resolve<ILibraryController>();			
 			_movieList = new List<MovieInfoViewModel> ();
 			_noMovies = _view.FindViewById<LinearLayout> (Resource.Id.no_new_movies);
 

@@ -86,7 +86,7 @@ namespace Alsator.ClientApps.Android
 						// at once; the list refreshes later through the controller's MovieChanged
 						// event.
 						ThreadPool.QueueUserWorkItem (state => {
-							_libraryController.DeleteMovie ((MovieInfo)item);
+							_libraryController.DeleteMovie (item);
 						}
 						);
 					}

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using RestSharp;
 using Shared.Manager.Interfaces;
 using Shared.ViewModels.Logging;
@@ -22,7 +23,7 @@ namespace Shared.Manager
 
             var client = new RestClient();
             // Success is status 200 only.
-            client.PostAsync(request, (response, handle) => { uploadComplete((int) response.StatusCode == 200); });
+            client.PostAsync(request, (response, handle) => { uploadComplete(response.StatusCode == HttpStatusCode.OK); });
         }
     }
 }

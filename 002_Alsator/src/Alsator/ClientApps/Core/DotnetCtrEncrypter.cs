@@ -153,7 +153,7 @@ namespace Alsator.ClientApps.Core
             // http://stackoverflow.com/questions/6122571/simple-non-secure-hash-function-for-javascript
             // http://stackoverflow.com/questions/7616461/generate-a-hash-from-string-in-javascript-jquery
 
-            return text.Aggregate<char, uint>(23, (current, c) => current*31 + (uint) c);
+            return text.Aggregate<char, uint>(23, (current, c) => current*31 + c);
         }
     }
 }

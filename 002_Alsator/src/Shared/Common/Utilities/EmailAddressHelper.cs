@@ -52,9 +52,8 @@ namespace Shared.Common.Utilities
                 {
                     invalidEmails.Add(cleanedAddress);
                 } 
-                catch (Exception exception)
+                catch (Exception)
                 {
-                    var exData = new Dictionary<string, object> { { "exception", exception}};
                 }
 
             }

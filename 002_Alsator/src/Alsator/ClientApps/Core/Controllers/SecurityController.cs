@@ -101,14 +101,12 @@ namespace Alsator.ClientApps.Core.Controllers
 
         public List<Cookie> GetAuthenticationCookies()
         {
-            var cookies = new List<Cookie> {new Cookie(DeviceCookieKey, GetDeviceKey())};
-            return cookies;
+            return new List<Cookie> {new Cookie(DeviceCookieKey, GetDeviceKey())};
         }
 
         public List<KeyValuePair<string, string>> GetAuthenticationHeaders()
         {
-            var headers = new List<KeyValuePair<string, string>>() { new KeyValuePair<string, string>(AppVersionHeaderName, _applicationInfo.GetCustomAppVersion()) };
-            return headers;
+            return new List<KeyValuePair<string, string>>() { new KeyValuePair<string, string>(AppVersionHeaderName, _applicationInfo.GetCustomAppVersion()) };
         }
         
         #endregion

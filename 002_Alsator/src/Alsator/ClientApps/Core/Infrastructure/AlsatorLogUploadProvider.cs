@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using Newtonsoft.Json;
 using RestSharp;
 using Shared.Manager.Interfaces;
@@ -21,7 +22,7 @@ namespace Alsator.ClientApps.Core.Infrastructure
             var client = new RestClient();
             // Only status 200 counts as success; any other code, including other 2xx, keeps the
             // file for retry.
-            client.PostAsync(request, (response, handle) => { uploadComplete((int) response.StatusCode == 200); });
+            client.PostAsync(request, (response, handle) => { uploadComplete(response.StatusCode == HttpStatusCode.OK); });
         }
     }
 }

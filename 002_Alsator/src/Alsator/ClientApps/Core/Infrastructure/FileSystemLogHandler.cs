@@ -41,14 +41,14 @@ namespace Alsator.ClientApps.Core.Infrastructure
         }
 
         /// <summary>
-        /// One-shot timer with period -1: the first scan runs after one second, and each scan
+        /// One-shot timer with an infinite period: the first scan runs after one second, and each scan
         /// schedules the next itself, so scans never overlap.
         /// </summary>
         public void Initialize()
         {
             // The field holds the timer reference; replacing it on each scan keeps the current one
             // from being collected.
-            _timer = new Timer(state => { ScanAndUploadLogs(); }, null, 1000, -1);
+            _timer = new Timer(state => { ScanAndUploadLogs(); }, null, 1000, Timeout.Infinite);
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Alsator.ClientApps.Core.Infrastructure
                 }
             }
 
-            _timer = new Timer(state => { ScanAndUploadLogs(); }, null, oneMinuteInMilliSeconds/2, -1);
+            _timer = new Timer(state => { ScanAndUploadLogs(); }, null, oneMinuteInMilliSeconds/2, Timeout.Infinite);
         }
 
         private void UploadLog(string fullPath)
