@@ -32,7 +32,7 @@ namespace Alsator.ClientApps.Android
            _fragmentContainers.Add(FindViewById<LinearLayout>(Resource.Id.FragmentContainerHelp));
 
             ActionBar.NavigationMode = ActionBarNavigationMode.Tabs;
-            // The index must match the order containers were added at lines 964 to 966; the icon
+            // The index must match the order the containers were added in above; the icon
             // argument is unused.
             AddTab("New", 0, 0);
             AddTab("My Library", 0, 1);
