@@ -1,4 +1,4 @@
-// One test per app job (J1-J13), each launching the app on the phone stand-in against the server
+// One test per app job, each launching the app on the phone stand-in against the server
 // replacement, then the error paths the jobs rest on.
 using System;
 using System.Collections.Generic;
@@ -36,7 +36,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J1_Launch_ReadsTheLinkIntoTheFormAndARestartGoesStraightToTheTabs()
+        public void Launch_ReadsTheLinkIntoTheFormAndARestartGoesStraightToTheTabs()
         {
             // A link short of a code is ignored; Back from the tabs leaves the app.
             var phone = Device.Registered("alsator://open/9876543210");
@@ -55,7 +55,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J2_Register_WithTheServerDownOffersRetryAndRegistersOnceItIsUp()
+        public void Register_WithTheServerDownOffersRetryAndRegistersOnceItIsUp()
         {
             Device.Reset();
             _server.Stop();
@@ -76,7 +76,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J3_Tabs_ShowTheirContainerAndTheLibrarySwitchesLists()
+        public void Tabs_ShowTheirContainerAndTheLibrarySwitchesLists()
         {
             var phone = Device.Registered();
             phone.Run("tab My Library");
@@ -105,7 +105,7 @@ namespace Alsator.Tests
         [InlineData(Server.Mobile, "12a")]
         [InlineData(Server.Mobile, "9999")]
         [InlineData(Server.Mobile, Server.HugeCode)]
-        public void J4_Validate_BadInputARefusedCodeOrTooLittleSpaceGiveAnAlert(string mobile, string code)
+        public void Validate_BadInputARefusedCodeOrTooLittleSpaceGiveAnAlert(string mobile, string code)
         {
             var phone = Device.Registered();
             phone.Validate(mobile, code);
@@ -115,7 +115,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J5_Download_ShowsProgressThenThePlayButtonAndStoresTheMovieForThisDevice()
+        public void Download_ShowsProgressThenThePlayButtonAndStoresTheMovieForThisDevice()
         {
             var phone = Device.Registered();
             var progress = new List<DownloadProgressEventArgs>();
@@ -149,7 +149,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J5_Download_CancelStopsItAndShowsTheFormAgain()
+        public void Download_CancelStopsItAndShowsTheFormAgain()
         {
             var phone = Device.Registered();
             phone.Validate(Server.Mobile, Server.Code);
@@ -162,7 +162,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J5_Download_AFailureShowsTheFormAgainWithAnAlert()
+        public void Download_AFailureShowsTheFormAgainWithAnAlert()
         {
             var phone = Device.Registered();
             phone.Validate(Server.Mobile, Server.LargeCode);
@@ -181,7 +181,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J6_Play_FromTheDownloadScreenAndFromALibraryRowReadsTheOriginalMovie()
+        public void Play_FromTheDownloadScreenAndFromALibraryRowReadsTheOriginalMovie()
         {
             var phone = Device.Registered();
             phone.Download(Server.Code);
@@ -197,7 +197,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J7_LibraryNew_ListsTheMovieAndDeleteAsksThenRemovesRowAndFiles()
+        public void LibraryNew_ListsTheMovieAndDeleteAsksThenRemovesRowAndFiles()
         {
             var phone = Device.Registered();
             phone.Download(Server.Code);
@@ -216,7 +216,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J8_LibraryExpired_ListsTheExpiredMovieAndItsMediaIsRemovedAtStart()
+        public void LibraryExpired_ListsTheExpiredMovieAndItsMediaIsRemovedAtStart()
         {
             var phone = Device.Registered();
             phone.Run("tab My Library");
@@ -235,7 +235,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J9_Help_ShowsTheBundledPage()
+        public void Help_ShowsTheBundledPage()
         {
             var phone = Device.Registered();
             phone.Run("tab Help");
@@ -245,7 +245,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J10_Clock_SetBackAsksRetryOrResetAndResetDeletesTheMovies()
+        public void Clock_SetBackAsksRetryOrResetAndResetDeletesTheMovies()
         {
             var phone = Device.Registered();
             phone.Download(Server.Code);
@@ -264,7 +264,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J11_Alerts_AReportedAlertShowsAsADialog()
+        public void Alerts_AReportedAlertShowsAsADialog()
         {
             var phone = Device.Registered();
             // A tab screen that has been left shows no more alerts.
@@ -276,7 +276,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J12_Logs_AreWrittenEncryptedAndUploadedToTheServerThenDeleted()
+        public void Logs_AreWrittenEncryptedAndUploadedToTheServerThenDeleted()
         {
             var appData = Device.Reset();
             var logs = Path.Combine(appData, "Alsator", "logs");
@@ -298,7 +298,7 @@ namespace Alsator.Tests
         }
 
         [Fact]
-        public void J13_Overlay_OpensWithItsThemeAndLeavesNoHistory()
+        public void Overlay_OpensWithItsThemeAndLeavesNoHistory()
         {
             var phone = Device.Registered();
             phone.Run("start OverlayActivity");

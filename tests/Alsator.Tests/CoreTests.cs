@@ -1,4 +1,4 @@
-// Tests of the core calls the app rests on (J14) and the Shared view models and helpers (J15),
+// Tests of the core calls the app rests on and of the Shared view models and helpers,
 // through the real classes as BootStrapper and PlatformBootStrapper join them.
 using System;
 using System.Collections.Generic;
