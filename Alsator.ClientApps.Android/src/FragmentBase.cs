@@ -71,20 +71,20 @@ namespace Alsator.ClientApps.Android
                     {
                         dialog.Dismiss();
 
-                        var dialog1 = new AlertDialog.Builder(Activity).Create();
-                        dialog1.SetMessage("Are you sure you want to reset app clock to use your current device time? \nPressing 'Reset' will delete all the current movies in your library but you will be able to use the app to download and play movies in future");
-                        dialog1.SetButton("Reset", (o1, e1) =>
+                        var confirmDialog = new AlertDialog.Builder(Activity).Create();
+                        confirmDialog.SetMessage("Are you sure you want to reset app clock to use your current device time? \nPressing 'Reset' will delete all the current movies in your library but you will be able to use the app to download and play movies in future");
+                        confirmDialog.SetButton("Reset", (o1, e1) =>
                         {
-                            dialog1.Dismiss();
+                            confirmDialog.Dismiss();
                             // All movies are deleted before the clock is reset.
                             ContainerManager.Container.Resolve<ILibraryController>().DeleteAllMovies();
                             _appDateTimeProvider.Reset();
                         });
-                        dialog1.SetButton2("Cancel", (o1, e1) =>
+                        confirmDialog.SetButton2("Cancel", (o1, e1) =>
                         {
-                            dialog1.Dismiss();
+                            confirmDialog.Dismiss();
                         });
-                        dialog1.Show();
+                        confirmDialog.Show();
                     });
                 dialog.Show();
             }
