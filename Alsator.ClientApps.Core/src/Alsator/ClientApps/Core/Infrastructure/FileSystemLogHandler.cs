@@ -41,7 +41,7 @@ namespace Alsator.ClientApps.Core.Infrastructure
         }
 
         /// <summary>
-        /// One-shot timer with an infinite period: the first scan runs after one second, and each scan
+        /// One-shot timer with no period: the first scan runs after one second, and each scan
         /// schedules the next itself, so scans never overlap.
         /// </summary>
         public void Initialize()
